@@ -38,11 +38,13 @@ public class SetMapPosition : MonoBehaviour {
     void OnEnable()
     {
         BrineRix.GPSlocation.onGPSLocationReady += OnGetGPSLocation;
+        GPSEmulator.OnSendGPSTick += GPSEmulator_OnSendGPSTick;
     }
 
     void OnDisable()
     {
         BrineRix.GPSlocation.onGPSLocationReady -= OnGetGPSLocation;
+        GPSEmulator.OnSendGPSTick -= GPSEmulator_OnSendGPSTick;
     }
 
 

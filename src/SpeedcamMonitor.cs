@@ -295,11 +295,10 @@ public class SpeedcamMonitor : MonoBehaviour
 		else
 		{
 			// Timestamps are divided by 1000 to give seconds, e.g. 12000 and 13500 give 1.5.
-			// GetRadarsClose receives the undivided difference.
 			double elapsedTime = (timeStamp / 1000) - (oldTimeStamp / 1000);
 
 			this.CalculateSpeed(latitud, longitud, elapsedTime, speed);
-			this.GetRadarsClose(latitud, longitud, timeStamp - oldTimeStamp);
+			this.GetRadarsClose(latitud, longitud, elapsedTime);
 
 			lastLat = latitud;
 			lastLong = longitud;
@@ -475,10 +474,10 @@ public class SpeedcamMonitor : MonoBehaviour
 
 		if (OnlineMaps.instance != null)
         {
-			// Marker 0 is kept, and only markers from index 1 on are removed.
+			// Marker 0 is kept, and markers from the last down to index 1 are removed.
 			if (OnlineMaps.instance.markers.Length > 1)
             {
-				for (int i = 1; i < OnlineMaps.instance.markers.Length; i++)
+				for (int i = OnlineMaps.instance.markers.Length - 1; i >= 1; i--)
                 {
 					OnlineMaps.instance.RemoveMarker(OnlineMaps.instance.markers[i], false);
 				}
@@ -498,7 +497,7 @@ public class SpeedcamMonitor : MonoBehaviour
 				if (MapMode && OnlineMaps.instance != null)
                 {
 					OnlineMapsMarker newMarker;
-					string _speedCurrentSpeed = GetSpriteNameFromSpeedcamData(GetSpeedFromRadarType(speedcam.velocidad));
+					string _speedCurrentSpeed = GetSpriteNameFromSpeedcamData(speedcam.velocidad);
 
 					Debug.Log("Añadiendo Marcador con nombre: " + _speedCurrentSpeed);
 
@@ -575,7 +574,7 @@ public class SpeedcamMonitor : MonoBehaviour
                 if (MapMode && !CheckIfRadarIsAlreadyAddedAsMarker(miniMap) && OnlineMaps.instance != null)
                 {
 					OnlineMapsMarker newMarker;
-					string _speedCurrentSpeed = GetSpriteNameFromSpeedcamData(GetSpeedFromRadarType(speedcam.velocidad));
+					string _speedCurrentSpeed = GetSpriteNameFromSpeedcamData(speedcam.velocidad);
 
 					Texture2D texture = Resources.Load(_speedCurrentSpeed) as Texture2D;
 					newMarker = OnlineMaps.instance.AddMarker(new Vector2((float)_longitud, (float)_latitud), texture, miniMap);
@@ -641,7 +640,7 @@ public class SpeedcamMonitor : MonoBehaviour
 			if (OnlineMaps.instance.markers.Length > 1)
             {
 				// As in initRadarSubset, marker 0 is kept.
-				for (int i = 1; i < OnlineMaps.instance.markers.Length; i++)
+				for (int i = OnlineMaps.instance.markers.Length - 1; i >= 1; i--)
                 {
 					OnlineMaps.instance.RemoveMarker(OnlineMaps.instance.markers[i], false);
 					}
@@ -759,14 +758,12 @@ public class SpeedcamMonitor : MonoBehaviour
 			if (inKM)
             {
 				MapSpeedcamLimitKm.enabled = true;
-				// In map mode the limit text is copied from the main-view labels, not taken from
-				// velocidad, so it shows whatever those labels last held.
-				MapSpeedcamLimitKMLbl.text = SpeedcamLimitKMLbl.text;
+				MapSpeedcamLimitKMLbl.text = GetSpeedFromRadarType(velocidad);
 			}
 			else
             {
 				MapSpeedcamLimitMiles.enabled = true;
-				MapSpeedcamLimitMilesLbl.text = SpeedcamLimitMilesLbl.text;
+				MapSpeedcamLimitMilesLbl.text = GetSpeedFromRadarType(velocidad);
 			}
 			MapSpeedcamDescriptionLbl.text = descripcion;
 			MapBasicInfoAlert.enabled = true;

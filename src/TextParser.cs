@@ -11,6 +11,7 @@ public class TextParser : MonoBehaviour
     public List<GPSInfo> GPSInfoList = new List<GPSInfo>();
 	
     void Awake() {
+        parseTextAsset();
     }
 	
 	/// <summary>

@@ -1,0 +1,9 @@
+[System.Serializable]
+public class DataServerExchangeWithDistance
+{
+	public double latitud;
+	public double longitud;
+	public double distancia;
+	public string velocidad;
+	public string descripcion;
+}
