@@ -15,6 +15,7 @@ public class Scene
 {
 	public SpeedcamMonitor monitor;
 	public PopupController popup;
+	public GPSEmulator emulator;
 	public int fixes;
 	float printAt = -1;
 	readonly GPSEmulator.SendGPSTick reportTick = ReportTick;
@@ -73,7 +74,8 @@ public class Scene
 
 		TextParser parser = Child<TextParser>("GPSEmulator");
 		parser.rawGPSData = new TextAsset { text = File.ReadAllText(routeFile) };
-		parser.gameObject.AddComponent<GPSEmulator>().textGPSInfoData = parser;
+		emulator = parser.gameObject.AddComponent<GPSEmulator>();
+		emulator.textGPSInfoData = parser;
 
 		GPSEmulator.OnSendGPSTick += reportTick;
 		onFix = (lat, lon, alt, accuracy, oldTimeStamp, timeStamp, speed, bearing) => { fixes++; printAt = Time.time + 0.5f; };
