@@ -91,8 +91,9 @@ public class DriveTests : SceneTest
 	}
 
 	[Fact]
-	public void EmulatorReplaysTheRouteWithBearingsAndLoops()
+	public void EmulatorReplaysTheRouteWithBearingsAndLoopsAndTheMapFollowsItsTicks()
 	{
+		Input.location.isEnabledByUser = false;
 		Launch(3);
 		Assert.Equal(113, scene.emulator.textGPSInfoData.GPSInfoList.Count);
 		Assert.True(Input.location.lastData.latitude > 40.5f);

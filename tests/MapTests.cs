@@ -17,11 +17,12 @@ public class MapTests : SceneTest
 		Drive(-400);
 		Assert.Equal(16, OnlineMaps.instance.zoom);
 		Assert.Equal(40.5f - 400 / 111195f, OnlineMaps.instance.position.y, 4);
+		Assert.Equal(new[] { "Player", "Redlight_50", "Camera_80", "Camera_120" }, Markers());
 		Drive(-350, -250, -200, -150, -100);
 		Assert.Equal("50", monitor.MapSpeedcamLimitKMLbl.text);
 		Assert.Equal("Semaforo Avenida de Madrid", monitor.MapSpeedcamDescriptionLbl.text);
 		Drive(600);
-		Assert.Equal(new[] { "Player", "Redlight_50", "Camera_80" }, OnlineMaps.instance.markers.Select(m => m.texture == null ? m.label : m.texture.name));
+		Assert.Equal(new[] { "Player", "Redlight_50", "Camera_80" }, Markers());
 
 		OnlineMapsTileSetControl.instance.cameraRotation.y = 30;
 		Run(Time.time + 0.1f);
@@ -29,6 +30,11 @@ public class MapTests : SceneTest
 
 		Drive(590);
 		Assert.Single(OnlineMaps.instance.markers);
+	}
+
+	static string[] Markers()
+	{
+		return OnlineMaps.instance.markers.Select(m => m.texture == null ? m.label : m.texture.name).ToArray();
 	}
 
 	[Fact]
