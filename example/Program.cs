@@ -29,7 +29,8 @@ static class Program
 
 		Scene scene = new Scene(Option(args, "route", null, Path.Combine(folder, "route.txt")));
 		var taps = args.Where(a => a.Contains("@")).Select(a => a.Split('@')).Select(t => new System.Collections.Generic.KeyValuePair<string, float>(t[0], float.Parse(t[1])));
-		scene.Run(float.Parse(Option(args, "seconds", null, "92")), taps, line => Console.WriteLine("[screen] " + line));
+		scene.Run(float.Parse(Option(args, "seconds", null, "90.5")), taps, line => Console.WriteLine("[screen] " + line));
+		Console.WriteLine("[screen] " + scene.Screen());
 		scene.Quit();
 	}
 }
