@@ -142,13 +142,12 @@ public class Scene
 		Behaviour kmPanel = map ? m.MapSpeedcamLimitKm : m.SpeedcamLimitKm, milesPanel = map ? m.MapSpeedcamLimitMiles : m.SpeedcamLimitMiles;
 		if (kmPanel.enabled || milesPanel.enabled)
 			line += ", ALERT limit " + (kmPanel.enabled ? (map ? m.MapSpeedcamLimitKMLbl : m.SpeedcamLimitKMLbl) : (map ? m.MapSpeedcamLimitMilesLbl : m.SpeedcamLimitMilesLbl)).text;
-		if (map)
-			line += string.Format(", \"{0}\", map {1:0.0000},{2:0.0000} zoom {3} markers {4}", m.MapSpeedcamDescriptionLbl.text,
-				OnlineMaps.instance.position.y, OnlineMaps.instance.position.x, OnlineMaps.instance.zoom, OnlineMaps.instance.markers.Length);
 		if (m.NightMode)
 			line += ", night (car lights " + (m.HeadLights.GetComponent<MeshRenderer>().enabled ? "on)" : "off)");
 		if (map)
-			line += ", " + OnlineMaps.instance.mapType + (OnlineMaps.instance.traffic ? ", " : ", no ") + "traffic (button " + m.TrafficModeButtonLabel.text + ")";
+			line += string.Format(", \"{0}\", map {1:0.0000},{2:0.0000} zoom {3} markers {4}, {5}, {6}traffic (button {7})", m.MapSpeedcamDescriptionLbl.text,
+				OnlineMaps.instance.position.y, OnlineMaps.instance.position.x, OnlineMaps.instance.zoom, OnlineMaps.instance.markers.Length,
+				OnlineMaps.instance.mapType, OnlineMaps.instance.traffic ? "" : "no ", m.TrafficModeButtonLabel.text);
 		if (m.OptionsWindow.gameObject.activeSelf)
 			line += ", options open (last update " + m.UpdateDateLbl.text + ", unit " + (m.Checkmark_KMH.color.g > 0.5f ? "KM/H" : "MPH") + " checked)";
 		if (m.sirena.isPlaying)

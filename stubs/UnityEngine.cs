@@ -100,6 +100,7 @@ namespace UnityEngine
 	{
 		static readonly List<MonoBehaviour> behaviours = new List<MonoBehaviour>();
 		static readonly List<IEnumerator> routines = new List<IEnumerator>();
+		static readonly Dictionary<string, MethodInfo> methods = new Dictionary<string, MethodInfo>();
 
 		internal static void Add(MonoBehaviour behaviour) { if (behaviour != null) behaviours.Add(behaviour); }
 
@@ -122,11 +123,7 @@ namespace UnityEngine
 			foreach (IEnumerator routine in routines.ToArray()) if (!Step(routine)) routines.Remove(routine);
 			foreach (MonoBehaviour b in Running()) Call(b, "OnGUI");
 			Time.time += Time.deltaTime;
-			Time.frameCount++;
 		}
-
-		/// <summary>Runs frames until the simulated clock reaches the given time.</summary>
-		public static void RunUntil(float time) { while (Time.time < time) Frame(); }
 
 		/// <summary>Ends the scene: OnDisable, then every object counts as destroyed.</summary>
 		public static void Quit()
@@ -136,7 +133,6 @@ namespace UnityEngine
 			behaviours.Clear();
 			routines.Clear();
 			Time.time = 0;
-			Time.frameCount = 0;
 		}
 
 		static MonoBehaviour[] Running()
@@ -152,7 +148,10 @@ namespace UnityEngine
 
 		static void Call(MonoBehaviour b, string method)
 		{
-			MethodInfo m = b.GetType().GetMethod(method, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+			string key = b.GetType().FullName + "." + method;
+			MethodInfo m;
+			if (!methods.TryGetValue(key, out m))
+				methods[key] = m = b.GetType().GetMethod(method, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
 			try { if (m != null) m.Invoke(b, null); }
 			catch (TargetInvocationException e) { Debug.LogError(e.InnerException); }
 		}
@@ -172,7 +171,6 @@ namespace UnityEngine
 	{
 		public static float deltaTime = 0.05f;
 		public static float time;
-		public static int frameCount;
 	}
 
 	public static class Mathf
