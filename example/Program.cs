@@ -4,7 +4,7 @@
 //   --location=off    location turned off by the user [SPEEDCAM_LOCATION]
 //   --server=URL      where the radar data server's address points [SPEEDCAM_SERVER]
 //   --route=FILE      the emulator's route, --seconds=N how long to run
-//   NAME@SECONDS      a tap at that simulated time: map night traffic kmh mph options purchase restore ok cancel
+//   NAME@SECONDS      a tap at that simulated time: map night traffic kmh mph options purchase restore row stopgps forcegps ok cancel
 using System;
 using System.IO;
 using System.Linq;

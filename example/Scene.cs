@@ -106,6 +106,10 @@ public class Scene
 		{ "options", s => s.monitor.SwitchOptionsMenu() },
 		{ "purchase", s => s.monitor.DoPurchase() },
 		{ "restore", s => s.monitor.RestoreIAP() },
+		// A category row (the traffic-light one) takes taps only while its collider is enabled.
+		{ "row", s => { if (s.monitor.CheckMarkTrafficLight.transform.parent.GetComponent<BoxCollider>().enabled) s.monitor.ShowPopupCheckingBox(); } },
+		{ "stopgps", s => s.monitor.StopGPSLocation() },
+		{ "forcegps", s => s.monitor.ForceGPSLocation() },
 		{ "ok", s => s.popup.OnOkClicked() },
 		{ "cancel", s => s.popup.OnCancelClicked() },
 	};

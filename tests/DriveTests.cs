@@ -49,6 +49,21 @@ public class DriveTests : SceneTest
 	}
 
 	[Fact]
+	public void StopGpsEndsTheFixesAndForceGpsResumesFromTheLastFixBeforeTheStop()
+	{
+		SpeedcamMonitor monitor = Launch(1, false);
+		Drive(-400, -380);
+		Run(Time.time + 0.1f, "stopgps");
+		int fixes = scene.fixes;
+		Drive(-300);
+		Assert.Equal(fixes, scene.fixes);
+
+		Run(Time.time + 0.5f, "forcegps");
+		Assert.Equal(fixes + 1, scene.fixes);
+		Assert.InRange(int.Parse(monitor.CurrentSpeedLbl.text), 290, 330);
+	}
+
+	[Fact]
 	public void InMilesTheFarBandStartsFartherSoACameraFirstSeenInsideItsNearBandNeverWarns()
 	{
 		SpeedcamMonitor monitor = Launch(1, false, "mph");

@@ -69,18 +69,22 @@ public class LaunchTests : SceneTest
 	}
 
 	[Fact]
-	public void LaterLaunchWithAValidLicenceShowsNoPopupAndTurnsTheMarksOn()
+	public void CategoryRowTapOpensTheEnablePopupOnlyWithoutALicence()
 	{
 		Serve();
 		Launch(2);
-		AppStore.SetPaidForTest(true);
-		SpeedcamMonitor monitor = Launch(2, true, "restore");
-		Assert.NotEqual(0, PlayerPrefs.GetInt("ALREADY_PAYED", 0));
+		Run(3, "row");
+		Assert.Equal("ENABLE WARNINGS", scene.popup.TitleLbl.text);
+		Run(4, "ok");
+		Assert.Contains("purchase speedcam_license: refused", Log.ToString());
 
-		monitor = Launch(2);
+		AppStore.SetPaidForTest(true);
+		Run(5, "restore");
+		Assert.NotEqual(0, PlayerPrefs.GetInt("ALREADY_PAYED", 0));
+		SpeedcamMonitor monitor = Launch(2);
+		Run(3, "row");
 		Assert.False(scene.popup.gameObject.activeSelf);
 		Assert.Equal("check-on", monitor.CheckMarkTrafficLight.spriteName);
-		Assert.False(monitor.CheckMarkTrafficLight.transform.parent.GetComponent<BoxCollider>().enabled);
 	}
 
 	[Fact]
@@ -92,16 +96,24 @@ public class LaunchTests : SceneTest
 
 		Assert.True(scene.popup.gameObject.activeSelf);
 		Assert.Equal("STOP!!", scene.popup.TitleLbl.text);
+		scene.popup.hidePopup();
+		Run(2, "forcegps");
+		Assert.Equal("STOP!!", scene.popup.TitleLbl.text);
+		Assert.True(scene.popup.gameObject.activeSelf);
 	}
 
 	[Fact]
-	public void SystemLanguageNotInTheTableFallsBackToEnglish()
+	public void SystemLanguagePicksTheTableLanguageElseEnglish()
 	{
 		Application.systemLanguage = SystemLanguage.Spanish;
 		Launch(0.1f);
+		Assert.Equal("Spanish", Localization.language);
+		Assert.Equal("CANCELAR", Localization.Get("CANCEL_TXT", true));
 
+		Application.systemLanguage = SystemLanguage.French;
+		Launch(0.1f);
 		Assert.Equal("English", Localization.language);
-		Assert.Contains("Idioma Spanish no encontrado", Log.ToString());
+		Assert.Contains("Idioma French no encontrado", Log.ToString());
 		Assert.Equal("CANCEL", Localization.Get("CANCEL_TXT", true));
 	}
 }
