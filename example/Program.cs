@@ -6,6 +6,7 @@
 //   --route=FILE      the emulator's route, --seconds=N how long to run
 //   NAME@SECONDS      a tap at that simulated time: map night traffic kmh mph options purchase restore row stopgps forcegps ok cancel
 using System;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using UnityEngine;
@@ -28,8 +29,8 @@ static class Program
 		Console.WriteLine("[host] data folder " + Application.persistentDataPath);
 
 		Scene scene = new Scene(Option(args, "route", null, Path.Combine(folder, "route.txt")));
-		var taps = args.Where(a => a.Contains("@")).Select(a => a.Split('@')).Select(t => new System.Collections.Generic.KeyValuePair<string, float>(t[0], float.Parse(t[1])));
-		scene.Run(float.Parse(Option(args, "seconds", null, "90.5")), taps, line => Console.WriteLine("[screen] " + line));
+		var taps = args.Where(a => a.Contains("@")).Select(a => a.Split('@')).Select(t => new System.Collections.Generic.KeyValuePair<string, float>(t[0], float.Parse(t[1], CultureInfo.InvariantCulture)));
+		scene.Run(float.Parse(Option(args, "seconds", null, "90.5"), CultureInfo.InvariantCulture), taps, line => Console.WriteLine("[screen] " + line));
 		Console.WriteLine("[screen] " + scene.Screen());
 		scene.Quit();
 	}

@@ -3,11 +3,9 @@
 // taps the scene's buttons through their public methods and tells what the screen shows.
 using System;
 using System.Collections.Generic;
-using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Reflection;
-using System.Threading;
 using BrineRix;
 using UnityEngine;
 
@@ -23,7 +21,6 @@ public class Scene
 
 	public Scene(string routeFile)
 	{
-		Thread.CurrentThread.CurrentCulture = CultureInfo.InvariantCulture;
 		Input.location = new LocationService { isEnabledByUser = Input.location.isEnabledByUser };
 
 		GameObject root = new GameObject("SpeedcamMonitor");

@@ -28,8 +28,10 @@ public class GPSEmulator : MonoBehaviour
                     // the first frame after 0.8 s have passed.
                     if (period > periodInterval)
                     {
-                        // Counter starts at 1, so the first tick heads from point 0 to point 1. At
-                        // 0 the previous index wraps to the last point, which closes the loop.
+                        // Counter starts at 1, so the first tick heads from point 0 to point 1; a
+                        // one-point list wraps it to 0. At 0 the previous index wraps to the last
+                        // point, which closes the loop.
+                        gpsCoordinateCounter %= textGPSInfoData.GPSInfoList.Count;
                         int previousCounter = gpsCoordinateCounter == 0 ? textGPSInfoData.GPSInfoList.Count - 1 : gpsCoordinateCounter - 1;
                         float bearing = CalculateBearing(textGPSInfoData.GPSInfoList[previousCounter].latitude,
                             textGPSInfoData.GPSInfoList[previousCounter].longitude,

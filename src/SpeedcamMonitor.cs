@@ -8,6 +8,7 @@ using System.Text;
 using System.Security.Cryptography;
 using System.Text.RegularExpressions;
 using System.IO;
+using System.Globalization;
 using GoogleMobileAds.Api;
 
 /// <summary>
@@ -487,8 +488,8 @@ public class SpeedcamMonitor : MonoBehaviour
 		
 		foreach (var speedcam in speedcamFullSet)
 		{
-			double _latitud = Convert.ToDouble(speedcam.latitud);
-			double _longitud = Convert.ToDouble(speedcam.longitud);
+			double _latitud = Convert.ToDouble(speedcam.latitud, CultureInfo.InvariantCulture);
+			double _longitud = Convert.ToDouble(speedcam.longitud, CultureInfo.InvariantCulture);
 
 			if (_latitud >= minlat && _latitud <= maxlat && _longitud >= minlong && _longitud <= maxlong)
 			{
@@ -554,8 +555,8 @@ public class SpeedcamMonitor : MonoBehaviour
 		
 		foreach (var speedcam in speedcamSubset)
 		{
-			double _latitud = Convert.ToDouble(speedcam.latitud);
-			double _longitud = Convert.ToDouble(speedcam.longitud);
+			double _latitud = Convert.ToDouble(speedcam.latitud, CultureInfo.InvariantCulture);
+			double _longitud = Convert.ToDouble(speedcam.longitud, CultureInfo.InvariantCulture);
 
 			if (_latitud >= minlat && _latitud <= maxlat && _longitud >= minlong && _longitud <= maxlong)
 			{
@@ -1537,6 +1538,7 @@ public class SpeedcamMonitor : MonoBehaviour
             if (showAds == "1")
                 RequestBanner();
         }
+        www.Dispose();
     }
 
     void ShouldShowBanners()

@@ -2,6 +2,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using System;
 using System.Text.RegularExpressions;
+using System.Globalization;
 
 using System.Collections.Generic;
 
@@ -15,8 +16,9 @@ public class TextParser : MonoBehaviour
     }
 	
 	/// <summary>
-	/// Each line is "longitude,latitude". A field that fails to parse stays 0, and entries are
-	/// appended, so a second call duplicates the route.
+	/// Each line is "longitude,latitude" with dotted decimals, whatever the system's locale. A line
+	/// without a comma is skipped, a field that fails to parse stays 0, and entries are appended,
+	/// so a second call duplicates the route.
 	/// </summary>
 	public void parseTextAsset() {
         string allText = rawGPSData.text;
@@ -26,9 +28,10 @@ public class TextParser : MonoBehaviour
             for (int i = 0; i < lines.Length - 1; i++) {
                 string valueLine = lines[i];
                 string[] values = Regex.Split(valueLine, ",");
+                if (values.Length < 2) continue;
                 GPSInfo gpsInfo = new GPSInfo();
-                float.TryParse(values[0], out gpsInfo.longitude);
-                float.TryParse(values[1], out gpsInfo.latitude);
+                float.TryParse(values[0], NumberStyles.Float, CultureInfo.InvariantCulture, out gpsInfo.longitude);
+                float.TryParse(values[1], NumberStyles.Float, CultureInfo.InvariantCulture, out gpsInfo.latitude);
                 GPSInfoList.Add(gpsInfo);
             }
 	}

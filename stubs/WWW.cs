@@ -16,7 +16,7 @@ namespace UnityEngine
 		public void AddField(string fieldName, string value) { fields.Add(fieldName, value); }
 	}
 
-	public class WWW
+	public class WWW : IDisposable
 	{
 		public static Dictionary<string, string> hostMap = (Environment.GetEnvironmentVariable("WWW_HOST_MAP") ?? "")
 			.Split(new[] { ';' }, StringSplitOptions.RemoveEmptyEntries).Select(p => p.Split('=')).ToDictionary(p => p[0], p => p[1]);
@@ -38,5 +38,8 @@ namespace UnityEngine
 			}
 			catch (WebException e) { error = e.Message; }
 		}
+
+		// The request is over when the constructor returns, so nothing is left to release.
+		public void Dispose() { }
 	}
 }

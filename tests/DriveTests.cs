@@ -1,3 +1,5 @@
+using System.Globalization;
+using System.IO;
 using UnityEngine;
 using Xunit;
 
@@ -19,6 +21,8 @@ public class DriveTests : SceneTest
 	[Fact]
 	public void NearestCameraWarnsThenClearsWhenItRecedes()
 	{
+		// A phone set to Spanish writes decimals with a comma; the route and the camera list keep dots.
+		CultureInfo.CurrentCulture = new CultureInfo("es-ES");
 		SpeedcamMonitor monitor = Launch(5.5f);
 		Assert.True(monitor.SpeedcamLimitKm.enabled);
 		Assert.Equal("50", monitor.SpeedcamLimitKMLbl.text);
@@ -117,5 +121,13 @@ public class DriveTests : SceneTest
 
 		Run(113 * 0.85f);
 		Assert.True(Input.location.lastData.latitude < 40.505f);
+
+		// A route with a blank line and a single point, on a Spanish phone: that point is replayed.
+		CultureInfo.CurrentCulture = new CultureInfo("es-ES");
+		File.WriteAllText(Path.Combine(Data, "route.txt"), "\n-3.7,40.4\n");
+		scene.Quit();
+		scene = new Scene(Path.Combine(Data, "route.txt"));
+		Run(2);
+		Assert.Equal(40.4f, Input.location.lastData.latitude);
 	}
 }

@@ -4,6 +4,7 @@ using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.Collections.Generic;
+using System.Globalization;
 using UnityEngine;
 using Xunit;
 
@@ -16,6 +17,7 @@ public abstract class SceneTest : IDisposable
 	protected readonly string Data = Path.Combine(Path.GetTempPath(), "speedcam-" + Guid.NewGuid().ToString("N"));
 	protected readonly StringWriter Log = new StringWriter();
 	readonly TextWriter console = Console.Out;
+	readonly CultureInfo culture = CultureInfo.CurrentCulture;
 	protected Scene scene;
 	DataServer server;
 
@@ -69,6 +71,7 @@ public abstract class SceneTest : IDisposable
 		if (scene != null) scene.Quit();
 		if (server != null) server.Stop();
 		Console.SetOut(console);
+		CultureInfo.CurrentCulture = culture;
 		if (Directory.Exists(Data)) Directory.Delete(Data, true);
 	}
 }

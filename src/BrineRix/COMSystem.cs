@@ -42,6 +42,7 @@ namespace BrineRix
 				Debug.Log("Error en la petición " + url + ": " + www.error);
 				onFail();
 			}
+			www.Dispose();
 		}
 	}
 }
