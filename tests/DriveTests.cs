@@ -124,10 +124,9 @@ public class DriveTests : SceneTest
 
 		// A route with a blank line and a single point, on a Spanish phone: that point is replayed.
 		CultureInfo.CurrentCulture = new CultureInfo("es-ES");
-		File.WriteAllText(Path.Combine(Data, "route.txt"), "\n-3.7,40.4\n");
-		scene.Quit();
-		scene = new Scene(Path.Combine(Data, "route.txt"));
-		Run(2);
+		Route = Path.Combine(Data, "route.txt");
+		File.WriteAllText(Route, "\n-3.7,40.4\n");
+		Launch(2);
 		Assert.Equal(40.4f, Input.location.lastData.latitude);
 	}
 }

@@ -19,6 +19,7 @@ public abstract class SceneTest : IDisposable
 	readonly TextWriter console = Console.Out;
 	readonly CultureInfo culture = CultureInfo.CurrentCulture;
 	protected Scene scene;
+	protected string Route = Path.Combine(Bin, "route.txt");
 	DataServer server;
 
 	protected SceneTest()
@@ -45,7 +46,7 @@ public abstract class SceneTest : IDisposable
 	protected SpeedcamMonitor Launch(float seconds, bool emulate = true, params string[] taps)
 	{
 		if (scene != null) scene.Quit();
-		scene = new Scene(Path.Combine(Bin, "route.txt"));
+		scene = new Scene(Route);
 		scene.emulator.enabled = emulate;
 		Run(seconds, taps);
 		return scene.monitor;
