@@ -22,8 +22,6 @@ public class SpeedcamMonitor : MonoBehaviour
 	public static SpeedcamMonitor Instance
 	{
 			get {
-				if (_instance == null) {
-				}
 				return _instance;
 			}
 	}
@@ -343,12 +341,9 @@ public class SpeedcamMonitor : MonoBehaviour
     {
         // In a custom format, "/" is replaced by the current culture's date separator.
         // DateTime.Now is local time.
-        string yourDate = "M/d/yyyy";
+        string dateFormat = "M/d/yyyy";
 
-        DateTime utc_now = DateTime.Now;
-        string strDate = utc_now.ToString(yourDate);
-
-        return strDate;
+        return DateTime.Now.ToString(dateFormat);
     }
 	
 	private void FailGPSLocation()
@@ -438,13 +433,13 @@ public class SpeedcamMonitor : MonoBehaviour
 		}
 	}
 	
-	bool isEqual(float a, float b, float c, float d)
+	bool isEqual(float latitudeA, float latitudeB, float longitudeA, float longitudeB)
 	{
-		float latdiff = Math.Abs(a) - Math.Abs(b);
+		float latdiff = Math.Abs(latitudeA) - Math.Abs(latitudeB);
 		latdiff = Math.Abs(latdiff);
 		Debug.Log("LatDiff : " + latdiff);
 
-		float longdiff = Math.Abs(c) - Math.Abs(d);
+		float longdiff = Math.Abs(longitudeA) - Math.Abs(longitudeB);
 		longdiff = Math.Abs(longdiff);
 		Debug.Log("LongDiff : " + longdiff);
 
@@ -497,17 +492,16 @@ public class SpeedcamMonitor : MonoBehaviour
 
 				if (MapMode && OnlineMaps.instance != null)
                 {
-					OnlineMapsMarker newMarker;
-					string _speedCurrentSpeed = GetSpriteNameFromSpeedcamData(speedcam.velocidad);
+					string spriteName = GetSpriteNameFromSpeedcamData(speedcam.velocidad);
 
-					Debug.Log("Añadiendo Marcador con nombre: " + _speedCurrentSpeed);
+					Debug.Log("Añadiendo Marcador con nombre: " + spriteName);
 
-					Texture2D texture = Resources.Load(_speedCurrentSpeed) as Texture2D;
+					Texture2D texture = Resources.Load(spriteName) as Texture2D;
 
 					// Labels here are "radar_" plus the limit digits. They never equal the hash
 					// labels that CheckIfRadarIsAlreadyAddedAsMarker compares, so that check does
 					// not see these markers.
-					newMarker = OnlineMaps.instance.AddMarker(new Vector2((float)_longitud, (float)_latitud), texture, "radar_" + GetSpeedFromRadarType(speedcam.velocidad));
+					OnlineMaps.instance.AddMarker(new Vector2((float)_longitud, (float)_latitud), texture, "radar_" + GetSpeedFromRadarType(speedcam.velocidad));
                 }		
 			}
 		}
@@ -527,17 +521,14 @@ public class SpeedcamMonitor : MonoBehaviour
 			speedcamType =  "Camera_";
 		}
 
-		string _speedCurrentSpeed = this.GetSpeedFromRadarType(type);
-		_speedCurrentSpeed = speedcamType + _speedCurrentSpeed;
-		return _speedCurrentSpeed;
+		return speedcamType + this.GetSpeedFromRadarType(type);
     }
 
 	private string GetSpeedFromRadarType(string type)
     {
 		// Keeps digits only: "Radar 120" gives "120", "50-70" gives "5070", and text without
 		// digits gives an empty string.
-		string newType = Regex.Replace(type, "[^0-9]", "");
-		return newType;
+		return Regex.Replace(type, "[^0-9]", "");
 	}
 
 	void GetRadarsClose(float latitud, float longitud, double elapsedTime)
@@ -570,15 +561,14 @@ public class SpeedcamMonitor : MonoBehaviour
 				speedcamsClose.Add(newDataServerExchange);
 				// The hash of the camera's latitude and longitude fields is its marker label. This
 				// way each camera is added once while its marker stays on the map.
-				string miniMap = Md5Sum(speedcam.latitud + speedcam.longitud);
+				string markerLabel = Md5Sum(speedcam.latitud + speedcam.longitud);
 
-                if (MapMode && !CheckIfRadarIsAlreadyAddedAsMarker(miniMap) && OnlineMaps.instance != null)
+                if (MapMode && !CheckIfRadarIsAlreadyAddedAsMarker(markerLabel) && OnlineMaps.instance != null)
                 {
-					OnlineMapsMarker newMarker;
-					string _speedCurrentSpeed = GetSpriteNameFromSpeedcamData(speedcam.velocidad);
+					string spriteName = GetSpriteNameFromSpeedcamData(speedcam.velocidad);
 
-					Texture2D texture = Resources.Load(_speedCurrentSpeed) as Texture2D;
-					newMarker = OnlineMaps.instance.AddMarker(new Vector2((float)_longitud, (float)_latitud), texture, miniMap);
+					Texture2D texture = Resources.Load(spriteName) as Texture2D;
+					OnlineMapsMarker newMarker = OnlineMaps.instance.AddMarker(new Vector2((float)_longitud, (float)_latitud), texture, markerLabel);
 
 					newMarker.scale = 1.5f;
 				}
@@ -587,23 +577,23 @@ public class SpeedcamMonitor : MonoBehaviour
 
 		// Only entries with distancia below 10000 are considered. On equal distances the first in
 		// the list wins. With none found, the alert and the markers are cleared.
-		int pointer = -1;
-		double speedCamDistanceTmp = 10000;
+		int nearestIndex = -1;
+		double nearestDistance = 10000;
 		if (speedcamsClose.Count > 0)
 		{
             for (int z = 0; z < speedcamsClose.Count; z++)
             {
-				if (speedcamsClose[z].distancia < speedCamDistanceTmp)
+				if (speedcamsClose[z].distancia < nearestDistance)
                 {
-					speedCamDistanceTmp = speedcamsClose[z].distancia;
-					pointer = z;
+					nearestDistance = speedcamsClose[z].distancia;
+					nearestIndex = z;
 				}
             }
 		}
 
-		if (pointer != -1)
+		if (nearestIndex != -1)
         {
-			speedcamFound = speedcamsClose[pointer];
+			speedcamFound = speedcamsClose[nearestIndex];
 			EvalIfWarnRequired(elapsedTime);
 		}
         else
@@ -653,10 +643,9 @@ public class SpeedcamMonitor : MonoBehaviour
 	/// Returns the MD5 of the UTF-8 bytes as 32 lowercase hex characters. Each byte is padded to
 	/// two digits, so 0x0a becomes "0a".
 	/// </summary>
-	public string Md5Sum(string strToEncrypt)
+	public string Md5Sum(string strToHash)
 	{
-		System.Text.UTF8Encoding ue = new System.Text.UTF8Encoding();
-		byte[] bytes = ue.GetBytes(strToEncrypt);
+		byte[] bytes = Encoding.UTF8.GetBytes(strToHash);
 
 		// hash bytes
 		MD5CryptoServiceProvider md5 = new MD5CryptoServiceProvider();
@@ -859,7 +848,7 @@ public class SpeedcamMonitor : MonoBehaviour
 				MapUIWindow.SetActive(true);
 				Background.mainTexture = Resources.Load("road") as Texture2D;
 				Background.type = UIBasicSprite.Type.Simple;
-				Background.color = new Color(1f, 1f, 1f, 1f);
+				Background.color = Color.white;
 				Background.gameObject.SetActive(false);
 			}
 
@@ -912,9 +901,8 @@ public class SpeedcamMonitor : MonoBehaviour
 	{		
 		BrineRix.DownloadData.BinarySaver("data.zip", data);
 		string filepath = radarInfoPath + "data.zip";
-		string filepath_target = radarInfoPath;
 		// Unzip reads data.zip from radarInfoPath, so BinarySaver has to have written it there.
-		ZipUtil.Unzip(filepath, filepath_target);
+		ZipUtil.Unzip(filepath, radarInfoPath);
 
 		// If the archive does not leave data.txt in radarInfoPath, this call starts another
 		// download.
@@ -987,10 +975,9 @@ public class SpeedcamMonitor : MonoBehaviour
 	{
 		StartCoroutine(ShowPopupUpdating());
 
-        string getMessagej;
-		getMessagej = ServerData.GetJSONFromData("licensed", "user free");
+        string message = ServerData.GetJSONFromData("licensed", "user free");
 		
-		SystemCore.Instance.COMSystem.URLRequestBinary("https://www.radar-service.example/images/data.zip", "data", getMessagej, UncompressData, FailDownload);
+		SystemCore.Instance.COMSystem.URLRequestBinary("https://www.radar-service.example/images/data.zip", "data", message, UncompressData, FailDownload);
 	}
 
 	public void ManagePurchasedDownloads()
@@ -1454,7 +1441,7 @@ public class SpeedcamMonitor : MonoBehaviour
 		}
 		else
 		{
-			Car.transform.GetChild(0).GetComponent<MeshRenderer>().material.color = new Color(1f, 1f, 1f, 1f);
+			Car.transform.GetChild(0).GetComponent<MeshRenderer>().material.color = Color.white;
 		}
 
 		SetCarLights(NightMode);
@@ -1550,14 +1537,14 @@ public class SpeedcamMonitor : MonoBehaviour
     string getRandomString()
     {
 
-        int minFoodNameSize = 8;
-        int maxFoodNameSize = 16;
+        int minRandomStringLength = 8;
+        int maxRandomStringLength = 16;
 
         string randomString = string.Empty;
 
         // Random.Range with ints excludes the upper bound, so the length is 8 to 15 and each glyph
         // index is 0 to 35.
-        for (int i = 0, foodNameSize = UnityEngine.Random.Range(minFoodNameSize, maxFoodNameSize); i < foodNameSize; ++i)
+        for (int i = 0, randomStringLength = UnityEngine.Random.Range(minRandomStringLength, maxRandomStringLength); i < randomStringLength; ++i)
         {
             randomString += glyphs[UnityEngine.Random.Range(0, glyphs.Length)];
         }
