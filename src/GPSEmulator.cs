@@ -61,19 +61,16 @@ public class GPSEmulator : MonoBehaviour
 
     /// <summary>
     /// Initial great-circle bearing in degrees, from -180 to 180, with 0 as north and positive
-    /// clockwise. The constants are pi/180 and 180/pi. Example: two equator points with rising
-    /// longitude give 90.
+    /// clockwise. Example: two equator points with rising longitude give 90.
     /// </summary>
     float CalculateBearing(float oldLatitude, float oldLongitude, float latitude, float longitude)
     {
-        float a = oldLongitude;
-        float b = (0.017453292f * oldLatitude);
-        float c = longitude;
-        float d = (0.017453292f * latitude);
-        float e = (0.017453292f * (c - a));
-        float f = Mathf.Sin(e) * Mathf.Cos(d);
-        float g = (Mathf.Cos(b) * Mathf.Sin(d) - Mathf.Sin(b) * Mathf.Cos(d) * Mathf.Cos(e));
-        return 57.29578f * Mathf.Atan2(f, g);
+        float oldLatitudeRad = Mathf.Deg2Rad * oldLatitude;
+        float latitudeRad = Mathf.Deg2Rad * latitude;
+        float deltaLongitudeRad = Mathf.Deg2Rad * (longitude - oldLongitude);
+        float y = Mathf.Sin(deltaLongitudeRad) * Mathf.Cos(latitudeRad);
+        float x = Mathf.Cos(oldLatitudeRad) * Mathf.Sin(latitudeRad) - Mathf.Sin(oldLatitudeRad) * Mathf.Cos(latitudeRad) * Mathf.Cos(deltaLongitudeRad);
+        return Mathf.Rad2Deg * Mathf.Atan2(y, x);
     }
 
 
@@ -82,13 +79,11 @@ public class GPSEmulator : MonoBehaviour
     /// </summary>
     float CalculateHeading(float oldLatitude, float oldLongitude, float latitude, float longitude)
     {
-        float a = (float)(oldLongitude);
-        float b = (0.017453292f * oldLatitude);
-        float c = (float)(longitude);
-        float d = (0.017453292f * latitude);
-        float e = (0.017453292f * (c - a));
-        float f = (float)(Mathf.Sin(e) * Mathf.Cos(d));
-        float g = (float)(Mathf.Cos(b) * Mathf.Sin(d) - Mathf.Sin(b) * Mathf.Cos(d) * Mathf.Cos(e));
-        return Mathf.Atan2((float)(f), (float)(g));
+        float oldLatitudeRad = Mathf.Deg2Rad * oldLatitude;
+        float latitudeRad = Mathf.Deg2Rad * latitude;
+        float deltaLongitudeRad = Mathf.Deg2Rad * (longitude - oldLongitude);
+        float y = Mathf.Sin(deltaLongitudeRad) * Mathf.Cos(latitudeRad);
+        float x = Mathf.Cos(oldLatitudeRad) * Mathf.Sin(latitudeRad) - Mathf.Sin(oldLatitudeRad) * Mathf.Cos(latitudeRad) * Mathf.Cos(deltaLongitudeRad);
+        return Mathf.Atan2(y, x);
     }
 }
