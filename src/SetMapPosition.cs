@@ -8,7 +8,7 @@ public class SetMapPosition : MonoBehaviour {
     /// Animation time
     /// </summary>
     public float time = 3f;
-    float angle;
+    float progress;
 
     /// <summary>
     /// Flag is animation.
@@ -119,7 +119,7 @@ public class SetMapPosition : MonoBehaviour {
 
             }
 
-            if (SpeedcamMonitor.Instance.PanelMapCurtains.enabled == true) {
+            if (SpeedcamMonitor.Instance.PanelMapCurtains.enabled) {
                 SpeedcamMonitor.Instance.PanelMapCurtains.enabled = false;
                 SpeedcamMonitor.Instance.MapCurtains = false;
             }
@@ -131,7 +131,7 @@ public class SetMapPosition : MonoBehaviour {
     }
 
     /// <summary>
-    /// OnGUI runs at least once per frame, after Update. While the target is within 4 tiles, angle
+    /// OnGUI runs at least once per frame, after Update. While the target is within 4 tiles, progress
     /// goes back to 0 every frame, so each Update lerps by only deltaTime / time. At 60 fps with
     /// time 3, that covers about 0.0056 of the remaining gap per frame, an eased glide.
     /// </summary>
@@ -147,7 +147,7 @@ public class SetMapPosition : MonoBehaviour {
 
             if (OnlineMapsUtils.Magnitude(fX, fY, tX, tY) < 4)
             {
-                angle = 0;
+                progress = 0;
                 isMovement = true;
             }
             else {
@@ -161,23 +161,22 @@ public class SetMapPosition : MonoBehaviour {
 
         if (!isMovement) return;
 
-            // angle is a 0–1 lerp fraction, not degrees. Reaching 1 snaps to the target and ends
-            // the movement.
-            angle += Time.deltaTime / time;
-            if (angle > 1)
+            // Reaching 1 snaps to the target and ends the movement.
+            progress += Time.deltaTime / time;
+            if (progress > 1)
             {
                 isMovement = false;
-                angle = 1;
+                progress = 1;
             }
 
             if (OnlineMaps.instance != null)
             {
                 // This lerps from the current position, not fromPosition, so repeated small
                 // fractions ease toward the target.
-                OnlineMaps.instance.position = Vector2.Lerp(OnlineMaps.instance.position, toPosition, angle);
+                OnlineMaps.instance.position = Vector2.Lerp(OnlineMaps.instance.position, toPosition, progress);
                 // LerpAngle turns the short way across 0/360, e.g. from 350 to 10 it turns 20
                 // degrees.
-                OnlineMapsTileSetControl.instance.cameraRotation.y = Mathf.LerpAngle(OnlineMapsTileSetControl.instance.cameraRotation.y, toBearing.y, angle);
+                OnlineMapsTileSetControl.instance.cameraRotation.y = Mathf.LerpAngle(OnlineMapsTileSetControl.instance.cameraRotation.y, toBearing.y, progress);
                 if (marker != null)
                 {
                     marker.position = OnlineMaps.instance.position;

@@ -6,7 +6,7 @@ namespace BrineRix
 {
     internal class crypt
     {
-        private const string sKy = "KEY_PLACEHOLDER_0123456789ABCDEF"; //---> SALT KEY
+        private const string sKey = "KEY_PLACEHOLDER_0123456789ABCDEF"; //---> SALT KEY
         private const string sIV = "IV_PLACEHOLDER_0123456789ABCDEFG"; //---> IV KEY
 
 
@@ -17,18 +17,16 @@ namespace BrineRix
 
         public static string DecryptRJ256(string prm_text_to_decrypt)
         {
-            return DecryptRJ256(sKy, sIV, prm_text_to_decrypt);
+            return DecryptRJ256(sKey, sIV, prm_text_to_decrypt);
         }
 	
-        public static string EncryptRJ256(string prm_text_to_decrypt)
+        public static string EncryptRJ256(string prm_text_to_encrypt)
         {
-            return EncryptRJ256(sKy, sIV, prm_text_to_decrypt);
+            return EncryptRJ256(sKey, sIV, prm_text_to_encrypt);
         }
 	
         public static string DecryptRJ256(string prm_key, string prm_iv, string prm_text_to_decrypt)
         {
-            string sEncmsg = prm_text_to_decrypt;
-	
             RijndaelManaged RijndaelCipher = new RijndaelManaged()
             {
                 Padding = PaddingMode.Zeros,
@@ -42,7 +40,7 @@ namespace BrineRix
 	
             var decryptor = RijndaelCipher.CreateDecryptor(key, IV);
 	
-            var encryptedSource = System.Convert.FromBase64String(sEncmsg);
+            var encryptedSource = System.Convert.FromBase64String(prm_text_to_decrypt);
 	
             var plainText = new byte[encryptedSource.Length];
 	
@@ -50,15 +48,13 @@ namespace BrineRix
 	
             var csDecrypt = new CryptoStream(msDecrypt, decryptor, CryptoStreamMode.Read);
 	
-            var fromEncrypt = csDecrypt.Read(plainText, 0, plainText.Length);
+            csDecrypt.Read(plainText, 0, plainText.Length);
 	
             return Encoding.ASCII.GetString(plainText);
         }
 	
         public static string EncryptRJ256(string prm_key, string prm_iv, string prm_text_to_encrypt)
         {
-            string sSourcemsg = prm_text_to_encrypt;
-	
             RijndaelManaged RijndaelCipher = new RijndaelManaged()
             {
                 Padding = PaddingMode.Zeros,
@@ -75,14 +71,14 @@ namespace BrineRix
             var msEncrypt = new MemoryStream();
             var csEncrypt = new CryptoStream(msEncrypt, encryptor, CryptoStreamMode.Write);
 	
-            var toEncrypt = Encoding.ASCII.GetBytes(sSourcemsg);
+            var toEncrypt = Encoding.ASCII.GetBytes(prm_text_to_encrypt);
 	
             csEncrypt.Write(toEncrypt, 0, toEncrypt.Length);
             csEncrypt.FlushFinalBlock();
 	
             var encrypted = msEncrypt.ToArray();
 	
-            return (System.Convert.ToBase64String(encrypted));
+            return System.Convert.ToBase64String(encrypted);
         }
 	
         public static string Base64Encode(string plainText) 
