@@ -22,12 +22,11 @@ public class TextParser : MonoBehaviour
 	/// </summary>
 	public void parseTextAsset() {
         string allText = rawGPSData.text;
-        string[] lines = System.Text.RegularExpressions.Regex.Split(allText, "\r\n|\n|\r");
+        string[] lines = Regex.Split(allText, "\r\n|\n|\r");
             // Length - 1 skips the empty piece after a trailing newline. A final line without one
             // is dropped.
             for (int i = 0; i < lines.Length - 1; i++) {
-                string valueLine = lines[i];
-                string[] values = Regex.Split(valueLine, ",");
+                string[] values = Regex.Split(lines[i], ",");
                 if (values.Length < 2) continue;
                 GPSInfo gpsInfo = new GPSInfo();
                 float.TryParse(values[0], NumberStyles.Float, CultureInfo.InvariantCulture, out gpsInfo.longitude);
